@@ -31,9 +31,7 @@ public class RuleTests
 
 	[Fact]
 	public void PlayRecordReadsChannelsRateAndLengthFromTheWavHeader () {
-		Application.persistentDataPath = Directory.CreateTempSubdirectory ().FullName;
-		Player.AddScene ("sound", () => new GameObject ("AppManager", typeof (SoundScript)));
-		Application.LoadLevel ("sound");
+		JobTests.Launch ();
 		string path = Path.Combine (Application.persistentDataPath, "half.wav");
 		byte[] wav = new byte[44 + 11025 * 2 * 2];
 		BitConverter.GetBytes ((short)2).CopyTo (wav, 22);

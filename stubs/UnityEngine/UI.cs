@@ -134,7 +134,7 @@ namespace UnityEngine
 		// True once, for the label the host clicked before this pass.
 		public static bool Button (Rect position, string text) {
 			drawn.Add ("[" + text + "]");
-			if (click != text) {
+			if (click == null || click != text) {
 				return false;
 			}
 			click = null;
