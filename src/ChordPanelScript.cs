@@ -34,6 +34,7 @@ public class ChordPanelScript : MonoBehaviour {
 	}
 
 	void onChordChanged () {
+		isChangedChord = 2;
 		string str = currChordValue;
 		Transform trans;
 		GameObject trgt;

@@ -76,6 +76,11 @@ public class Invoker : MonoBehaviour
 
 	public static void showBuyRestore ()
 	{
+		using (AndroidJavaClass pluginClass = new AndroidJavaClass("com.unity3d.player.UnityPlayer")) {
+			using (AndroidJavaObject playerActivity = pluginClass.GetStatic<AndroidJavaObject>("currentActivity")) {
+				playerActivity.Call ("showBuyRestore");
+			}
+		}
 	}
 
 	public static void InvokeSetScreenName (string nameScreen)

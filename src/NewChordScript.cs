@@ -180,6 +180,8 @@ public class NewChordScript : MonoBehaviour
 		for (int i = 0; i < 6; i++) {
 			if (iconStatus [i] == -1) {
 				res += "X";
+			} else if (iconStatus [i] > 9) {
+				res += (char)('a' + iconStatus [i] - 10);
 			} else {
 				res += iconStatus [i];
 			}

@@ -30,26 +30,23 @@ public class SavedFilePlayScript : MonoBehaviour
 
     void OnOk()
     {
-        // The new path swaps the shown file name inside the full path for the typed name. Every
-        // occurrence is replaced, so a name that also appears in a directory changes there too.
-        string newId = currentPan.name.Replace(currentPan.transform.GetChild(1).GetComponent<Text>().text, instance.renameDialog.transform.GetChild(0).GetChild(1).GetComponent<InputField>().text);
-        currentPan.transform.GetChild(1).GetComponent<Text>().text = renameDialog.transform.GetChild(0).GetChild(1).GetComponent<InputField>().text;
-        string ids = PlayerPrefs.GetString("savedFiles");
-        // Plain substring replace: any other saved path containing this one as text is rewritten
-        // as well.
-        ids = ids.Replace(currentPan.name, newId);
-        PlayerPrefs.SetString("savedFiles", ids);
+        // Only the file name after the last "/" changes; the preference and the panel follow once
+        // the file has moved.
+        string newName = renameDialog.transform.GetChild(0).GetChild(1).GetComponent<InputField>().text;
+        string newId = currentPan.name.Substring(0, currentPan.name.LastIndexOf("/") + 1) + newName;
         try
         {
-            // An IOException here is only logged, yet the preference and panel name still switch
-            // to the new path.
             System.IO.File.Move(currentPan.name, newId);
+            // The entry is matched together with its ";" separators, so no other path changes.
+            string ids = (";" + PlayerPrefs.GetString("savedFiles")).Replace(";" + currentPan.name + ";", ";" + newId + ";");
+            PlayerPrefs.SetString("savedFiles", ids.Substring(1));
+            currentPan.transform.GetChild(1).GetComponent<Text>().text = newName;
+            currentPan.name = newId;
         }
         catch (System.IO.IOException e)
         {
             Debug.Log(e);
         }
-        currentPan.name = newId; 
     }
 
     public static void refreshPanel()

@@ -7,8 +7,8 @@ using Xunit;
 // One test a job, through the example's scenes and commands as a user would play them.
 public class JobTests
 {
-	const string ChordView = "click Btn_menu_active;click Btn_mode_solo_normal;wait 70";
-	const string OpenLibrary = ChordView + ";click Btn_chordsLibrary_active;wait 30";
+	internal const string ChordView = "click Btn_menu_active;click Btn_mode_solo_normal;wait 70";
+	internal const string OpenLibrary = ChordView + ";click Btn_chordsLibrary_active;wait 30";
 
 	internal static string Run (params string[] commands) {
 		return Run (() => {
@@ -36,12 +36,16 @@ public class JobTests
 
 	// A phone that has not run the app: a fresh data folder.
 	internal static void Fresh () {
-		Application.persistentDataPath = Directory.CreateTempSubdirectory ().FullName;
+		Application.persistentDataPath = Path.Combine (Directory.CreateTempSubdirectory ().FullName, "data");
+	}
+
+	internal static string Boot (params string[] commands) {
+		return Run (new[] { "start;wait 5" }.Concat (commands).ToArray ());
 	}
 
 	internal static string Launch (params string[] commands) {
 		Fresh ();
-		return Run (new[] { "start;wait 5" }.Concat (commands).ToArray ());
+		return Boot (commands);
 	}
 
 	internal static string[] Lines (string output) {
@@ -89,7 +93,7 @@ public class JobTests
 	public void ChordPlaySoundsThePickedPadsStringsAndStrums () {
 		Fresh ();
 		PlayerPrefs.SetString ("chordSets", "C:X32010;Am:002210;Em:022000;F:133211;G:320003");
-		string[] lines = Lines (Run ("start;wait 5", ChordView, "click X32010;click line_0;click line_1"));
+		string[] lines = Lines (Boot (ChordView, "click X32010;click line_0;click line_1"));
 		Assert.DoesNotContain (lines, l => l.StartsWith ("Audio: accoustic_0"));
 		Assert.Contains ("Audio: accoustic_1 pitch 1.1891785", lines);
 		Assert.Equal (new[] { 1, 2, 3, 4, 5, 5, 4, 3, 2, 1 }, Lines (Run ("click Btn_chord_down;wait 10;click Btn_chord_up;wait 10"))
@@ -105,7 +109,7 @@ public class JobTests
 	public void ChordSetShowsRemovesAndAddsChords () {
 		Fresh ();
 		PlayerPrefs.SetString ("chords_library", "Dm(minor):XX0231*");
-		Run ("start;wait 5", ChordView);
+		Boot (ChordView);
 		Transform pads = GameObject.Find ("bg_chordboard").transform;
 		Assert.Equal (new[] { "F", "Am", "Em", "C", "G" }, Enumerable.Range (0, 5).Select (i => pads.GetChild (i).GetChild (0).GetComponent<SpriteRenderer> ().sprite.name));
 		Run ("click Btn_chordsLibrary_active;wait 30;click chord_toggle1");
