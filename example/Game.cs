@@ -36,7 +36,7 @@ public static class Game
 	public static void Command (string line) {
 		string[] words = line.Split (' ');
 		GameObject target = words.Length > 1 ? Find (words [1]) : null;
-		if (words.Length == 4) {
+		if (words.Length == 4 && target != null) {
 			Input.mousePosition = new Vector3 (float.Parse (words [2]), float.Parse (words [3]), 0);
 		}
 		Input.mouseHeld = words [0] != "click";
