@@ -145,9 +145,8 @@ namespace UnityEngine
 	public class AsyncOperation
 	{
 		internal string scene;
+		internal bool isDone;
 		public bool allowSceneActivation = true;
-
-		public bool isDone { get; internal set; }
 
 		public float progress {
 			get { return isDone ? 1f : 0.9f; }
