@@ -52,6 +52,7 @@ public class AppManager : MonoBehaviour
 	private int bufferSize;
 	private int numBuffers;
 	private System.IO.FileStream fileStream;
+	private object fileLock = new object();//OnAudioFilterRead runs on the audio thread
 
 	private bool bannerShown;
 	private float bannerDelay;
@@ -75,8 +76,8 @@ public class AppManager : MonoBehaviour
 		//读取是否购买过pro版
 		isProVersion = PlayerPrefs.GetInt("ProVersion",0)==1?true:false;
 
-		isVibrate = false;
-		isRighthand = true;
+		isVibrate = PlayerPrefs.GetInt("vibration",0)==1;
+		isRighthand = PlayerPrefs.GetInt("righthand",1)==1;
 
 		setting.transform.GetChild(1).GetChild(0).GetComponent<MyButtonScript>().isActive = isRighthand;
 		setting.transform.GetChild(1).GetChild(1).GetComponent<MyButtonScript>().isActive = isVibrate;
@@ -393,7 +394,7 @@ public class AppManager : MonoBehaviour
 
 	private void stopRecording() {
 		isRecording  = false;
-		WriteHeader();
+		lock(fileLock) WriteHeader();
 		PlayerPrefs.SetString("savedFiles",PlayerPrefs.GetString("savedFiles")+fileName+";");
 	}
 
@@ -422,7 +423,7 @@ public class AppManager : MonoBehaviour
 					go_pro.SetActive(true);
 				} else {
 					fileName = Application.persistentDataPath + "/" + System.DateTime.Now.ToString("yyyy-MM-dd_HH.mm.ss") + ".wav";
-					StartWriting(fileName);
+					lock(fileLock) StartWriting(fileName);
 					GameObject.Find("Btn_play_active").SendMessage("OnMouseDown");
 				}
 			} catch (Exception e) {
@@ -490,7 +491,7 @@ public class AppManager : MonoBehaviour
 												//change vibrate state
 												isVibrate = !isVibrate;
 												PlayerPrefs.SetInt("vibration",isVibrate? 1 : 0);
-												Handheld.Vibrate();
+												if(isVibrate) Handheld.Vibrate();
 											}	else {
 												if("Btn_settings_back".Equals(param)){
 													setting.SetActive(false);
@@ -544,6 +545,7 @@ public class AppManager : MonoBehaviour
 	private void StartWriting(String name)
 	{
 		UnityEngine.Debug.Log("StartWriting" + name);
+		outputRate = AudioSettings.outputSampleRate;
 		try
 		{
 			if (fileStream != null)
@@ -571,7 +573,7 @@ public class AppManager : MonoBehaviour
 		{
 			if (isRecording && fileStream != null && data != null && data.Length > 0)
 			{
-				ConvertAndWrite(data);
+				lock (fileLock) ConvertAndWrite(data);
 			}
 		}
 		catch

@@ -8,6 +8,7 @@ public class BeatPannelScript : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
 		orgnPos = gameObject.transform.parent.transform.position;
+		targetPos = orgnPos;
 	}
 	
 	void OnMouseDown () {

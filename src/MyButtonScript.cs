@@ -14,14 +14,14 @@ public class MyButtonScript : MonoBehaviour
 	void Start ()
 	{
 		gameObject.AddComponent<BoxCollider2D> ();
-		isActive = !isActive;
-		toggleState ();
 		if (this.gameObject.name == "left") {
 			this.gameObject.GetComponent<MyButtonScript> ().isActive = !AppManager.isRighthand;
 		}
 		if (this.gameObject.name == "right") {
 			this.gameObject.GetComponent<MyButtonScript> ().isActive = AppManager.isRighthand;
 		}
+		isActive = !isActive;
+		toggleState ();
 	}
 
 	void toggleState ()

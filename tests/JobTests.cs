@@ -93,16 +93,21 @@ public class JobTests
 	public void ChordPlaySoundsThePickedPadsStringsAndStrums () {
 		Fresh ();
 		PlayerPrefs.SetString ("chordSets", "C:X32010;Am:002210;Em:022000;F:133211;G:320003");
-		string[] lines = Lines (Boot (ChordView, "click X32010;click line_0;click line_1"));
+		Boot ();
+		// The beat panel as the scene places it, below the middle of the screen.
+		Transform view = AppManager.getInstance ().chord_accoustic.transform;
+		Transform beat = Enumerable.Range (0, view.childCount).Select (view.GetChild).Single (t => t.name == "beat_panel");
+		beat.localPosition = new Vector3 (0, -300, 0);
+		string[] lines = Lines (Run (ChordView, "click X32010;click line_0;click line_1"));
 		Assert.DoesNotContain (lines, l => l.StartsWith ("Audio: accoustic_0"));
 		Assert.Contains ("Audio: accoustic_1 pitch 1.1891785", lines);
 		Assert.Equal (new[] { 1, 2, 3, 4, 5, 5, 4, 3, 2, 1 }, Lines (Run ("click Btn_chord_down;wait 10;click Btn_chord_up;wait 10"))
 			.Where (l => l.StartsWith ("Audio")).Select (l => l [17] - '0'));
-		Transform beat = GameObject.Find ("beat_panel").transform;
+		Assert.Equal (-300f, beat.position.y);
 		Run ("click beat;wait 30");
-		Assert.Equal (-950f, beat.position.y);
+		Assert.Equal (-1250f, beat.position.y);
 		Run ("click beat;wait 30");
-		Assert.Equal (0f, beat.position.y);
+		Assert.Equal (-300f, beat.position.y);
 	}
 
 	[Fact]
@@ -163,11 +168,14 @@ public class JobTests
 	[Fact]
 	public void RecordingWritesAWavFileAndAFreeUserGetsOne () {
 		Launch ();
+		// A phone whose output runs at 48000 Hz.
+		AudioSettings.outputSampleRate = 48000;
 		string path = Record ();
+		AudioSettings.outputSampleRate = 44100;
 		byte[] wav = File.ReadAllBytes (path);
-		Assert.Equal ((Application.persistentDataPath, 44 + 2940 * 2 + 8), (Path.GetDirectoryName (path), wav.Length));
-		Assert.Equal (("RIFF", wav.Length - 8, 2, 44100, wav.Length - 44), (System.Text.Encoding.ASCII.GetString (wav, 0, 4), BitConverter.ToInt32 (wav, 4),
-			(int)BitConverter.ToInt16 (wav, 22), BitConverter.ToInt32 (wav, 24), BitConverter.ToInt32 (wav, 40)));
+		Assert.Equal ((Application.persistentDataPath, 44 + 3200 * 2 + 8), (Path.GetDirectoryName (path), wav.Length));
+		Assert.Equal (("RIFF", wav.Length - 8, 2, 48000, 48000 * 4, wav.Length - 44), (System.Text.Encoding.ASCII.GetString (wav, 0, 4), BitConverter.ToInt32 (wav, 4),
+			(int)BitConverter.ToInt16 (wav, 22), BitConverter.ToInt32 (wav, 24), BitConverter.ToInt32 (wav, 28), BitConverter.ToInt32 (wav, 40)));
 		Assert.Equal (new short[] { 16383, -16383, 32767, 0 }, Enumerable.Range (0, 4).Select (i => BitConverter.ToInt16 (wav, wav.Length - 8 + 2 * i)));
 		Assert.Equal (path + ";", PlayerPrefs.GetString ("savedFiles"));
 		Run ("click Btn_record_active");

@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine's audio (AudioClip, AudioSource) and the phone's speaker: mixes nothing,
-// prints "Audio: <clip> pitch <p>" when a source starts sounding and plays it for clip.length / pitch
-// seconds of frame time.
+// Stand-in for the Unity engine's audio (AudioClip, AudioSource, AudioSettings) and the phone's speaker:
+// mixes nothing, prints "Audio: <clip> pitch <p>" when a source starts sounding and plays it for
+// clip.length / pitch seconds of frame time.
 using System;
 
 namespace UnityEngine
@@ -22,6 +22,12 @@ namespace UnityEngine
 			Array.Copy (data, 0, this.data, offsetSamples * channels, data.Length);
 			return true;
 		}
+	}
+
+	// The device's output rate, which the host may set.
+	public static class AudioSettings
+	{
+		public static int outputSampleRate = 44100;
 	}
 
 	public class AudioSource : Behaviour

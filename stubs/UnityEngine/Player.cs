@@ -106,7 +106,7 @@ namespace UnityEngine
 			Each ("OnGUI");
 			GUI.click = null;
 			sources.ForEach (s => s.Tick (deltaTime));
-			Audio (new float[(int)(deltaTime * 44100) * 2]);
+			Audio (new float[(int)(deltaTime * AudioSettings.outputSampleRate) * 2]);
 			doomed.ForEach (Remove);
 			doomed.Clear ();
 			Input.key = null;
