@@ -554,7 +554,7 @@ public class AppManager : MonoBehaviour
 				fileStream = null;
 			}
 			fileStream = new System.IO.FileStream(name, System.IO.FileMode.Create);
-			byte empty = (byte)0;
+			byte empty = 0;
 			for (int i = 0; i < headerSize; i++)
 			{ //预留文件头大小，以便于在文件保存结束的时候在文件开始处写入文件头
 				fileStream.WriteByte(empty);
@@ -651,7 +651,7 @@ public class AppManager : MonoBehaviour
 			Byte[] byteRate = BitConverter.GetBytes(outputRate * 2 * 2);
 			fileStream.Write(byteRate, 0, 4);
 			//BlockAlign 2bytes
-			UInt16 blockAlign = (ushort)(2 * 2);
+			UInt16 blockAlign = 2 * 2;
 			Byte[] blockBytes = BitConverter.GetBytes(blockAlign);
 			fileStream.Write(blockBytes, 0, 2);
 			//BitsPerSample 2bytes

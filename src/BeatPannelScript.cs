@@ -7,7 +7,7 @@ public class BeatPannelScript : MonoBehaviour {
 	private bool isActive = true;
 	// Use this for initialization
 	void Start () {
-		orgnPos = gameObject.transform.parent.transform.position;
+		orgnPos = gameObject.transform.parent.position;
 		targetPos = orgnPos;
 	}
 	
@@ -23,7 +23,7 @@ public class BeatPannelScript : MonoBehaviour {
 
 	// Update is called once per frame
 	void Update () {
-		Transform panel = gameObject.transform.parent.transform;
+		Transform panel = gameObject.transform.parent;
 		panel.position = Vector3.MoveTowards(panel.position,targetPos,40);
 	}
 

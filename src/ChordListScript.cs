@@ -10,7 +10,7 @@ public class ChordListScript : MonoBehaviour {
 	void Start () {
 		instance = this;
 		refreshList();
-		(gameObject.transform.parent.GetComponent<ScrollRect>().onValueChanged).AddListener(OnScroll);
+		gameObject.transform.parent.GetComponent<ScrollRect>().onValueChanged.AddListener(OnScroll);
 		OnScroll(new Vector2(1,1));
 	}
 
@@ -35,7 +35,7 @@ public class ChordListScript : MonoBehaviour {
 		rt.offsetMax = new Vector2(0,0);
 		for(int i = 0 ; i < recordArr.Length ; i++) {
 			string[] strTemp = recordArr[i].Split(new char[]{':'},System.StringSplitOptions.RemoveEmptyEntries);
-			GameObject newRecord = Instantiate(instance.recordPrefab) as GameObject;
+			GameObject newRecord = Instantiate(instance.recordPrefab);
 			newRecord.transform.SetParent(instance.gameObject.transform);
 			newRecord.name = strTemp[1];
 			newRecord.SetActive(true);

@@ -22,7 +22,7 @@ public class ChordPanelScript : MonoBehaviour {
 	void Start() {
 		panHeight = 53*Screen.width/1280;
 		refreshPanel();
-		(gameObject.transform.parent.parent.GetChild(1).GetComponent<Toggle>().onValueChanged).AddListener(onNoteChanged);
+		gameObject.transform.parent.parent.GetChild(1).GetComponent<Toggle>().onValueChanged.AddListener(onNoteChanged);
 	}
 
 	void onNoteChanged (bool value) {
@@ -42,7 +42,7 @@ public class ChordPanelScript : MonoBehaviour {
 		for(int i = 0 ; i < 6 ; i++) {
 			for(int j = 0 ; j < 15 ; j++) {
 				trans = transform.GetChild(j);
-				trgt = trans.transform.GetChild(i).gameObject;
+				trgt = trans.GetChild(i).gameObject;
 				trgt.SetActive(false);
 				if(j == SoundScript.decodeNumberFromString(str[i])) {
 					trgt.SetActive(true);
@@ -78,10 +78,10 @@ public class ChordPanelScript : MonoBehaviour {
 		rt.offsetMax = new Vector2(0,0);
 		rt.anchoredPosition3D = new Vector3(0,panHeight-1*panHeight*2,0);
 		for(int i = 1 ; i < 15 ; i++) {
-			fret = Instantiate(panelPrefab) as GameObject;
+			fret = Instantiate(panelPrefab);
 			fret.name = "fret"+i;
 			fret.transform.SetParent(gameObject.transform);
-			if(i == 1) fret.gameObject.GetComponent<Image>().enabled = false;
+			if(i == 1) fret.GetComponent<Image>().enabled = false;
 			rt = fret.GetComponent<RectTransform>();
 			rt.offsetMin = new Vector2(0,-panHeight*2);
 			rt.offsetMax = new Vector2(0,0);

@@ -15,10 +15,10 @@ public class MyButtonScript : MonoBehaviour
 	{
 		gameObject.AddComponent<BoxCollider2D> ();
 		if (this.gameObject.name == "left") {
-			this.gameObject.GetComponent<MyButtonScript> ().isActive = !AppManager.isRighthand;
+			isActive = !AppManager.isRighthand;
 		}
 		if (this.gameObject.name == "right") {
-			this.gameObject.GetComponent<MyButtonScript> ().isActive = AppManager.isRighthand;
+			isActive = AppManager.isRighthand;
 		}
 		isActive = !isActive;
 		toggleState ();
