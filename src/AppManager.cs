@@ -592,8 +592,7 @@ public class AppManager : MonoBehaviour
 			for (int i = 0; i < dataSource.Length; i++)
 			{
 				intData[i] = (short)(dataSource[i] * rescaleFactor);
-				Byte[] byteArr = new Byte[2];
-				byteArr = BitConverter.GetBytes(intData[i]);
+				Byte[] byteArr = BitConverter.GetBytes(intData[i]);
 				byteArr.CopyTo(bytesData, i * 2);
 			}
 			if (fileStream != null)
@@ -655,8 +654,7 @@ public class AppManager : MonoBehaviour
 			Byte[] blockBytes = BitConverter.GetBytes(blockAlign);
 			fileStream.Write(blockBytes, 0, 2);
 			//BitsPerSample 2bytes
-			UInt16 two1 = 2;
-			UInt16 bps = (UInt16)(two1 * 8);
+			UInt16 bps = (UInt16)(two * 8);
 			Byte[] bitsPerSample = BitConverter.GetBytes(bps);
 			fileStream.Write(bitsPerSample, 0, 2);
 			//Subchunk2ID 4bytes

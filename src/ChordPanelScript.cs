@@ -35,7 +35,6 @@ public class ChordPanelScript : MonoBehaviour {
 
 	void onChordChanged () {
 		isChangedChord = 2;
-		string str = currChordValue;
 		Transform trans;
 		GameObject trgt;
 		float maxYValue = -100000f;
@@ -44,7 +43,7 @@ public class ChordPanelScript : MonoBehaviour {
 				trans = transform.GetChild(j);
 				trgt = trans.GetChild(i).gameObject;
 				trgt.SetActive(false);
-				if(j == SoundScript.decodeNumberFromString(str[i])) {
+				if(j == SoundScript.decodeNumberFromString(currChordValue[i])) {
 					trgt.SetActive(true);
 					RectTransform rt = trans.GetComponent<RectTransform>();
 					if(maxYValue < rt.anchoredPosition3D.y) {

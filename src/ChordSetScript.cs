@@ -16,8 +16,7 @@ public class ChordSetScript : MonoBehaviour
 
 	void Start ()
 	{
-		string[] chordSets;
-		chordSets = PlayerPrefs.GetString ("chordSets", "F:133211;Am:002210;Em:022000;C:332010;G:320003").Split (';');
+		string[] chordSets = PlayerPrefs.GetString ("chordSets", "F:133211;Am:002210;Em:022000;C:332010;G:320003").Split (';');
 		for (int i = 0; i < 5; i++) {
 			string[] res = chordSets [i].Split (':');
 			chordSetTitles [i] = res [0];

@@ -163,8 +163,7 @@ public class NewChordScript : MonoBehaviour
 
 	void OnOk ()
 	{
-		string curr = SoundScript.chords_library;
-		SoundScript.chords_library = curr + inputbox.transform.GetChild (0).GetChild (1).GetComponent<InputField> ().text + ":" + getChordString () + "*";
+		SoundScript.chords_library += inputbox.transform.GetChild (0).GetChild (1).GetComponent<InputField> ().text + ":" + getChordString () + "*";
 		PlayerPrefs.SetString ("chords_library", SoundScript.chords_library);
 		ChordListScript.refreshList ();
 	}

@@ -94,7 +94,7 @@ public class SoundScript : MonoBehaviour
 			instance.recordSource.Play ();
 			instance.playingRecord = true;
 		} catch (IOException e) {
-			UnityEngine.Debug.LogError (e.Message);
+			Debug.LogError (e.Message);
 		}
 	}
 
