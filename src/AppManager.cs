@@ -336,23 +336,21 @@ public class AppManager : MonoBehaviour
 			chord_accoustic_left.SetActive(false);
 			chord_electronic_left.SetActive(false);
 			if(playMode.Equals("solo")){
-				if(playMode.Equals("solo")){
-					if(guitarType.Equals("electronic")){
-						if(isRighthand){
-							solo_electronic.SetActive(true);
-							currentView = solo_electronic;
-						}else {
-							solo_electronic_left.SetActive(true);
-							currentView = solo_electronic_left;
-						}
+				if(guitarType.Equals("electronic")){
+					if(isRighthand){
+						solo_electronic.SetActive(true);
+						currentView = solo_electronic;
 					}else {
-						if(isRighthand){
-							solo_accoustic.SetActive(true);
-							currentView = solo_accoustic;
-						}else {
-							solo_accoustic_left.SetActive(true);
-							currentView = solo_accoustic_left;
-						}
+						solo_electronic_left.SetActive(true);
+						currentView = solo_electronic_left;
+					}
+				}else {
+					if(isRighthand){
+						solo_accoustic.SetActive(true);
+						currentView = solo_accoustic;
+					}else {
+						solo_accoustic_left.SetActive(true);
+						currentView = solo_accoustic_left;
 					}
 				}
 			} else {
