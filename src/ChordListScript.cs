@@ -29,28 +29,28 @@ public class ChordListScript : MonoBehaviour {
 		for(int i = 1; i < instance.gameObject.transform.childCount ; i++) {
 			Destroy(instance.gameObject.transform.GetChild(i).gameObject);
 		}
-		string[] recordArr = SoundScript.chords_library.Split(new char[]{'*'},System.StringSplitOptions.RemoveEmptyEntries);
+		string[] chordArr = SoundScript.chords_library.Split(new char[]{'*'},System.StringSplitOptions.RemoveEmptyEntries);
 		RectTransform rt = instance.gameObject.GetComponent<RectTransform>();
-		rt.offsetMin = new Vector2(0,-50*recordArr.Length+50);
+		rt.offsetMin = new Vector2(0,-50*chordArr.Length+50);
 		rt.offsetMax = new Vector2(0,0);
-		for(int i = 0 ; i < recordArr.Length ; i++) {
-			string[] strTemp = recordArr[i].Split(new char[]{':'},System.StringSplitOptions.RemoveEmptyEntries);
-			GameObject newRecord = Instantiate(instance.recordPrefab);
-			newRecord.transform.SetParent(instance.gameObject.transform);
-			newRecord.name = strTemp[1];
-			newRecord.SetActive(true);
+		for(int i = 0 ; i < chordArr.Length ; i++) {
+			string[] strTemp = chordArr[i].Split(new char[]{':'},System.StringSplitOptions.RemoveEmptyEntries);
+			GameObject newChord = Instantiate(instance.recordPrefab);
+			newChord.transform.SetParent(instance.gameObject.transform);
+			newChord.name = strTemp[1];
+			newChord.SetActive(true);
 
-			rt = newRecord.GetComponent<RectTransform>();
+			rt = newChord.GetComponent<RectTransform>();
 			rt.offsetMin = new Vector2(0,-50);
 			rt.offsetMax = new Vector2(0,0);
 			rt.anchoredPosition3D = new Vector3(0,-25-i*50,0);
 			
-			newRecord.transform.GetChild(0).GetComponent<Text>().text = strTemp[0];
-			newRecord.GetComponent<Button>().onClick
+			newChord.transform.GetChild(0).GetComponent<Text>().text = strTemp[0];
+			newChord.GetComponent<Button>().onClick
 				.AddListener(()=>{
 					if(beforeClick)
 						beforeClick.color = new Color(1,1,1,1);
-					beforeClick = newRecord.GetComponent<Image>();
+					beforeClick = newChord.GetComponent<Image>();
 					beforeClick.color = new Color(0.8f,0.8f,0.8f,1);
 					ChordPanelScript.currChordValue = strTemp[1];
 					ChordPanelScript.currChordTitle = strTemp[0];

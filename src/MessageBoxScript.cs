@@ -32,8 +32,8 @@ public class MessageBoxScript : MonoBehaviour
 		dialog.OnComplete += OnDialogClose;
 	}
 
-	static void OnDialogClose(MNDialogResult obj){
-		switch(obj) {
+	static void OnDialogClose(MNDialogResult result){
+		switch(result) {
 		    case MNDialogResult.YES:
 			Application.OpenURL("market://details?id=com.example.app");
 			break;
